@@ -1,0 +1,94 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class SpawnZoneOne : MonoBehaviour
+{
+    public GameManager gm;
+    // Start is called before the first frame update
+    void Start()
+    {
+
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+
+    }
+
+    public void Run()
+    {
+        // Zeroing first keeps child placeholders at the scene positions they were authored for.
+        transform.position = new Vector3(0, 0, 0);          //always set to zero then move to the position of the spawn so childrenposition match the scene
+        
+        List<String> items = new List<String>();
+        Dictionary<String, int> itemsCount = new Dictionary<string, int>();
+
+        items.Add("rock");
+        items.Add("tree1");
+        items.Add("tree2");
+        items.Add("tree3");
+        items.Add("tree4");
+
+        //first max out the grid
+        for (int i = 0; i < transform.childCount; i++)
+        {
+            GameObject oj = transform.GetChild(i).gameObject;
+            if (!oj.GetComponent<MeshRenderer>().enabled)
+            {
+                if(oj.CompareTag("TreePlaceholder"))
+                {
+                    oj.GetComponent<MeshRenderer>().enabled = true;
+                }
+                else if (oj.name == "PlayerSpawn")
+                {
+                    oj.GetComponent<MeshRenderer>().enabled = true;
+                }
+            }
+        }
+
+        for (int i = 0; i < transform.childCount; i++)
+        {
+            GameObject oj = transform.GetChild(i).gameObject;
+            
+            if (oj.GetComponent<MeshRenderer>().enabled)
+            {
+                if(oj.CompareTag("TreePlaceholder"))
+                {
+                    GameObject flower;
+
+                    /* place down a regular item */
+                    do
+                    {
+                        flower = gm.om.GetObjectByTag(items[gm.rand.Next(0, items.Count)]);
+                    } while (flower.activeSelf);
+
+                    flower.transform.position = oj.transform.position;
+                    flower.transform.Rotate(0.0f, gm.rand.Next(0, 4) * 90.0f, 0.0f);
+                    flower.SetActive(true);
+
+                    gameObject.GetComponent<ItemManager>().AddItem(flower);
+                    // Hiding the placeholder marks it done; resetting i to -1 rescans from the
+                    // first child, so the loop ends only when no enabled placeholder or spawn is
+                    // left.
+                    oj.GetComponent<MeshRenderer>().enabled = false;
+                    i = -1;
+                }
+                else if (oj.name == "PlayerSpawn")
+                {
+                    // Lifts the player 0.1 above the spawn marker.
+                    gm.player.transform.position = oj.transform.position + new Vector3(0, 0.1f, 0);
+                    oj.GetComponent<MeshRenderer>().enabled = false;
+                    i = -1;
+                }
+            }
+        }
+    }
+
+    public void Stop()
+    {
+        GetComponent<ItemManager>().DisableAndRemoveAllItems();
+        gameObject.SetActive(false);
+    }
+}
