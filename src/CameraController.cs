@@ -28,7 +28,7 @@ public class CameraController : MonoBehaviour {
 	
 	public void FixedUpdate() {
 	
-		if(player.mode == PlayerController.PlayerMode.MOVING || player.mode == PlayerController.PlayerMode.DRIFTING){
+		if(player.mode == PlayerController.PlayerMode.RUNNING || player.mode == PlayerController.PlayerMode.DRIFTING){
 			Vector3 posTarget = player.transform.position + movingPositionDelta;
 			Vector3 posDiff = posTarget - transform.position;
 			// Closes 12.3 × deltaTime of the gap each step, so at a 0.02 s step about a quarter of

@@ -5,6 +5,7 @@ using UnityEngine.UI;
 using TMPro;
 using UnityEngine.Purchasing;   // Unity IAP
 using UnityEngine.Advertisements;
+using ExtensionMethods;
 
 public class GameManager : MonoBehaviour {
     public PurchaseManager pm;
@@ -518,7 +519,7 @@ public class GameManager : MonoBehaviour {
     }
     IEnumerator SlideOutLogo()
     {
-        yield return logo.transform.AnimatePosition(new Vector3(logo.transform.position.x + 10, 0, 0), 0.3f, EasingFunction.Ease.EaseOutExpo, ExtensionMethods.MyExtensions.VectorTarget.X, new ExtensionMethods.MyExtensions.SuccessCallback<Transform>((t) => { t.gameObject.SetActive(false);  }));
+        yield return logo.transform.AnimatePosition(new Vector3(logo.transform.position.x + 10, 0, 0), 0.3f, EasingFunction.Ease.EaseOutExpo, ExtensionMethods.MyExtensions.VectorTarget.X, new ExtensionMethods.MyExtensions.SuccessCallback((t) => { t.gameObject.SetActive(false);  }));
     }
 
     IEnumerator SlideUpButtons()

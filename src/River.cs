@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 public class River : MonoBehaviour {
 
-	int forcedOpenIndex;
+	internal int forcedOpenIndex;
 
 	public GameManager gm;
 
