@@ -14,7 +14,7 @@ public class Car : MonoBehaviour {
 	internal TrafficGenerator trafficOwner;
 	
 	AudioSource sound;
-	static float lastGlobalTimeScale =-1;
+	float lastGlobalTimeScale =-1;
 	
 	
 	// Use this for initialization
@@ -55,11 +55,10 @@ public class Car : MonoBehaviour {
 		if(transform.position.x < -25-this.carLength || transform.position.x > 25+this.carLength){
 			Stop();
 		}
-		// The last applied time scale is static, so only the first car to see a change sets its
-		// pitch; other cars keep their old pitch.
+		// Each car keeps the last time scale it applied, so every car follows a change in pitch.
 		if(sound != null && lastGlobalTimeScale != Time.timeScale){
 			sound.pitch = Time.timeScale;
-			Car.lastGlobalTimeScale = Time.timeScale;
+			lastGlobalTimeScale = Time.timeScale;
 		}
 	}
 }

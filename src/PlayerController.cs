@@ -79,7 +79,7 @@ public class PlayerController : MonoBehaviour {
 
 	/// <summary>
 	/// Explosion sets DEAD, which stops steering and thrust in FixedUpdate; drowning stays DYING so
-	/// physics keeps pulling the car under.
+	/// physics keeps pulling the car under, and sets DEAD once the sunk car is frozen.
 	/// </summary>
 	IEnumerator DeathTask(DEATH_TYPE deathType) {
 		Color startColor = new Color(1f, 0.8f, 0f);
@@ -145,6 +145,7 @@ public class PlayerController : MonoBehaviour {
 				yield return 0f;
 			}
 			GetComponent<Rigidbody>().isKinematic = true;
+			mode = PlayerMode.DEAD;
 			gm.notice.gameObject.SetActive(true);
 			gm.notice.Run();
 		}		

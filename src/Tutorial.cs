@@ -9,7 +9,7 @@ public class Tutorial : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-
+        Run();
     }
 
     // Update is called once per frame

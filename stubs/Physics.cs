@@ -90,6 +90,10 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
     }
 
+    /// <summary>
+    /// A body moves one axis at a time, y first, and a solid box it runs into on that axis stops it
+    /// there; what still overlaps after that is pushed out along the axis of least overlap.
+    /// </summary>
     public static class Physics
     {
         public static Vector3 gravity = new Vector3(0, -9.81f, 0);
@@ -100,33 +104,111 @@ namespace UnityEngine
         {
             public Collider collider;
             public Rigidbody body;
-            public Bounds bounds;
+            public Vector3 min;
+            public Vector3 max;
+
+            public bool Solid
+            {
+                get { return !collider.isTrigger; }
+            }
+
+            public bool Static
+            {
+                get { return body == null || body.isKinematic; }
+            }
+        }
+
+        static float Axis(Vector3 v, int axis)
+        {
+            return axis == 0 ? v.x : axis == 1 ? v.y : v.z;
+        }
+
+        static Vector3 Along(int axis, float amount)
+        {
+            return new Vector3(axis == 0 ? amount : 0, axis == 1 ? amount : 0, axis == 2 ? amount : 0);
+        }
+
+        static Vector3 Stop(Vector3 v, int axis)
+        {
+            return new Vector3(axis == 0 ? 0 : v.x, axis == 1 ? 0 : v.y, axis == 2 ? 0 : v.z);
+        }
+
+        static void Move(Rigidbody body, List<Shape> own, Vector3 delta)
+        {
+            body.transform.position += delta;
+            foreach (Shape shape in own)
+            {
+                shape.min += delta;
+                shape.max += delta;
+            }
+        }
+
+        static float Overlap(Shape a, Shape b, int axis)
+        {
+            return Mathf.Min(Axis(a.max, axis) - Axis(b.min, axis), Axis(b.max, axis) - Axis(a.min, axis));
+        }
+
+        static bool Overlaps(Shape a, Shape b, float margin)
+        {
+            return Overlap(a, b, 0) > -margin && Overlap(a, b, 1) > -margin && Overlap(a, b, 2) > -margin;
         }
 
         internal static void Simulate()
         {
             float dt = Time.deltaTime;
+            List<Shape> shapes = new List<Shape>();
+            foreach (Collider collider in Engine.colliders)
+            {
+                if (collider.isActiveAndEnabled)
+                {
+                    Bounds bounds = collider.bounds;
+                    shapes.Add(new Shape { collider = collider, body = collider.attachedRigidbody, min = bounds.min, max = bounds.max });
+                }
+            }
+
             foreach (Rigidbody body in Engine.bodies)
             {
                 if (body.isKinematic || !body.gameObject.activeInHierarchy)
                 {
                     continue;
                 }
+                List<Shape> own = shapes.FindAll(shape => shape.body == body && shape.Solid);
                 body.velocity += gravity * dt;
-                body.transform.position += body.velocity * dt;
+                foreach (int axis in new[] { 1, 0, 2 })
+                {
+                    float step = Axis(body.velocity, axis) * dt;
+                    Move(body, own, Along(axis, step));
+                    foreach (Shape a in own)
+                    {
+                        foreach (Shape b in shapes)
+                        {
+                            if (b.body == body || !b.Solid || !b.Static || !Overlaps(a, b, 0))
+                            {
+                                continue;
+                            }
+                            float depth = step > 0 ? Axis(a.max, axis) - Axis(b.min, axis) : Axis(b.max, axis) - Axis(a.min, axis);
+                            if (step != 0 && depth > 0 && depth <= Mathf.Abs(step) + Tolerance)
+                            {
+                                Move(body, own, Along(axis, step > 0 ? -depth : depth));
+                                body.velocity = Stop(body.velocity, axis);
+                            }
+                        }
+                    }
+                }
+                foreach (Shape a in own)
+                {
+                    foreach (Shape b in shapes)
+                    {
+                        if (b.body != body && b.Solid && b.Static && Overlaps(a, b, 0))
+                        {
+                            PushOut(body, own, a, b);
+                        }
+                    }
+                }
                 float turn = body.angularVelocity.magnitude * dt * Mathf.Rad2Deg;
                 if (turn > 0)
                 {
                     body.transform.rotation = Quaternion.AngleAxis(turn, body.angularVelocity) * body.transform.rotation;
-                }
-            }
-
-            List<Shape> shapes = new List<Shape>();
-            foreach (Collider collider in Engine.colliders)
-            {
-                if (collider.isActiveAndEnabled)
-                {
-                    shapes.Add(new Shape { collider = collider, body = collider.attachedRigidbody, bounds = collider.bounds });
                 }
             }
 
@@ -140,20 +222,8 @@ namespace UnityEngine
                 }
                 foreach (Shape b in shapes)
                 {
-                    if (b.body == a.body || (b.body != null && current.Contains((b.collider, a.collider))))
-                    {
-                        continue;
-                    }
-                    if (!Near(a.bounds, b.bounds))
-                    {
-                        continue;
-                    }
-                    bool solid = !a.collider.isTrigger && !b.collider.isTrigger;
-                    if (solid && !a.body.isKinematic && (b.body == null || b.body.isKinematic))
-                    {
-                        PushOut(a, b, shapes);
-                    }
-                    if (solid && a.body.isKinematic && (b.body == null || b.body.isKinematic))
+                    bool solid = a.Solid && b.Solid;
+                    if (b.body == a.body || current.Contains((b.collider, a.collider)) || (solid && a.Static && b.Static) || !Overlaps(a, b, Tolerance))
                     {
                         continue;
                     }
@@ -203,51 +273,23 @@ namespace UnityEngine
             Engine.Send(targets, message, argument, SendMessageOptions.DontRequireReceiver);
         }
 
-        static bool Near(Bounds a, Bounds b)
-        {
-            return a.min.x - Tolerance <= b.max.x && b.min.x - Tolerance <= a.max.x
-                && a.min.y - Tolerance <= b.max.y && b.min.y - Tolerance <= a.max.y
-                && a.min.z - Tolerance <= b.max.z && b.min.z - Tolerance <= a.max.z;
-        }
-
         /// <summary>
         /// Pushes the body out along the axis of least overlap and stops its velocity on that axis.
         /// </summary>
-        static void PushOut(Shape a, Shape b, List<Shape> shapes)
+        static void PushOut(Rigidbody body, List<Shape> own, Shape a, Shape b)
         {
-            float dx = Mathf.Min(a.bounds.max.x - b.bounds.min.x, b.bounds.max.x - a.bounds.min.x);
-            float dy = Mathf.Min(a.bounds.max.y - b.bounds.min.y, b.bounds.max.y - a.bounds.min.y);
-            float dz = Mathf.Min(a.bounds.max.z - b.bounds.min.z, b.bounds.max.z - a.bounds.min.z);
-            if (dx <= 0 || dy <= 0 || dz <= 0)
+            int axis = 0;
+            for (int i = 1; i < 3; i++)
             {
-                return;
-            }
-            Vector3 push;
-            Vector3 v = a.body.velocity;
-            if (dy <= dx && dy <= dz)
-            {
-                push = new Vector3(0, a.bounds.center.y < b.bounds.center.y ? -dy : dy, 0);
-                v.y = 0;
-            }
-            else if (dx <= dz)
-            {
-                push = new Vector3(a.bounds.center.x < b.bounds.center.x ? -dx : dx, 0, 0);
-                v.x = 0;
-            }
-            else
-            {
-                push = new Vector3(0, 0, a.bounds.center.z < b.bounds.center.z ? -dz : dz);
-                v.z = 0;
-            }
-            a.body.velocity = v;
-            a.body.transform.position += push;
-            foreach (Shape own in shapes)
-            {
-                if (own.body == a.body)
+                if (Overlap(a, b, i) < Overlap(a, b, axis))
                 {
-                    own.bounds = new Bounds(own.bounds.center + push, own.bounds.size);
+                    axis = i;
                 }
             }
+            float depth = Overlap(a, b, axis);
+            bool below = Axis(a.min, axis) + Axis(a.max, axis) < Axis(b.min, axis) + Axis(b.max, axis);
+            Move(body, own, Along(axis, below ? -depth : depth));
+            body.velocity = Stop(body.velocity, axis);
         }
     }
 }
