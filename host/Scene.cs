@@ -213,7 +213,11 @@ public class Scene
             Sound(managerObject, clip);
         }
         gm.music = Sound(Make("Music"), "music");
+        gm.music.loop = true;
         gm.riverSound = Sound(Make("River Sound"), "river");
+        gm.riverSound.loop = true;
+        gm.riverSound.volume = 0;
+        gm.riverSound.Play();
         gm.continueSprite = new Sprite("continue");
         gm.continueFlashingSprite = new Sprite("continue flashing");
         gm.soundOff = new Sprite("sound off");

@@ -123,7 +123,8 @@ namespace UnityEngine
 
     /// <summary>
     /// Plays nothing, but keeps its playhead: after Play (or its delay) time runs with real time
-    /// times pitch until the clip's end.
+    /// times pitch until the clip's end, or
+    /// round again when it loops.
     /// </summary>
     public class AudioSource : Behaviour
     {
@@ -131,6 +132,7 @@ namespace UnityEngine
         public float volume = 1;
         public float pitch = 1;
         public float time;
+        public bool loop;
         public bool isPlaying { get; private set; }
         float delay;
 
@@ -161,7 +163,7 @@ namespace UnityEngine
             if (clip == null || time >= clip.length)
             {
                 time = 0;
-                isPlaying = false;
+                isPlaying = loop;
             }
         }
     }
