@@ -33,7 +33,7 @@ public static class Launch
         return values;
     }
 
-    public static Scene Start(RuntimePlatform platform = RuntimePlatform.LinuxPlayer, int seed = 1)
+    public static Scene Start(RuntimePlatform platform = RuntimePlatform.LinuxPlayer, int seed = 1, string prefsFile = null)
     {
         foreach (KeyValuePair<FieldInfo, object> pair in initial)
         {
@@ -42,7 +42,7 @@ public static class Launch
         UnityPurchasing.PaysForTests = false;
         Advertisement.ResultForTests = ShowResult.Finished;
         Debug.echo = false;
-        Scene scene = Scene.Load(platform);
+        Scene scene = Scene.Load(platform, prefsFile);
         scene.gm.rand = new System.Random(seed);
         return scene;
     }
