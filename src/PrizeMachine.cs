@@ -212,6 +212,7 @@ public class PrizeMachine : MonoBehaviour {
 
         StartCoroutine(FlashScreen());
 
+        ending = false;
         confettiThread = StartCoroutine(RainConfetti());
         winningPrize.SetActive(false);
         gm.PlaySound("open prize", 0f, 1f);

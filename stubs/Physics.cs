@@ -12,16 +12,36 @@ namespace UnityEngine
         VelocityChange
     }
 
+    /// <summary>
+    /// A kinematic body takes no forces, and becoming kinematic stops it.
+    /// </summary>
     public class Rigidbody : Component
     {
-        public bool isKinematic;
+        bool kinematic;
         public float mass = 1;
         public Vector3 velocity;
         public Vector3 angularVelocity;
         public Vector3 centerOfMass;
 
+        public bool isKinematic
+        {
+            get { return kinematic; }
+            set
+            {
+                kinematic = value;
+                if (value)
+                {
+                    Sleep();
+                }
+            }
+        }
+
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
+            if (kinematic)
+            {
+                return;
+            }
             float dt = Time.deltaTime;
             velocity += mode == ForceMode.Force ? force * dt / mass : mode == ForceMode.Acceleration ? force * dt
                 : mode == ForceMode.Impulse ? force / mass : force;
@@ -34,6 +54,10 @@ namespace UnityEngine
 
         public void AddTorque(float x, float y, float z, ForceMode mode = ForceMode.Force)
         {
+            if (kinematic)
+            {
+                return;
+            }
             Vector3 torque = new Vector3(x, y, z);
             float dt = Time.deltaTime;
             angularVelocity += mode == ForceMode.Force ? torque * dt / mass : mode == ForceMode.Acceleration ? torque * dt
