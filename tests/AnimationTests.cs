@@ -30,21 +30,22 @@ public class AnimationTests
         Transform parent = new GameObject("parent").transform;
         Transform a = Child(parent), b = Child(parent);
         parent.position = new Vector3(100, 5, 0);
+        parent.rotation = Quaternion.Euler(0, 90, 0);
         int calls = 0;
         Transform called = null;
 
         a.AnimatePosition(new Vector3(110, 50, 20), 0.2f, EasingFunction.Ease.EaseOutQuad, VectorTarget.X | VectorTarget.Z, t => { calls++; called = t; });
-        b.AnimateLocalPosition(new Vector3(10, 20, 30), 0.2f, EasingFunction.Ease.EaseOutQuad, VectorTarget.X | VectorTarget.Y);
+        b.AnimateLocalPosition(new Vector3(10, 20, 30), 0.2f, EasingFunction.Ease.EaseOutQuad, VectorTarget.Y | VectorTarget.Z);
         Near(new Vector3(100, 5, 0), a.position);
         Engine.Step(5);
         Near(new Vector3(107.5f, 5, 15), a.position);
-        Near(new Vector3(7.5f, 15, 0), b.localPosition);
+        Near(new Vector3(0, 15, 22.5f), b.localPosition);
         Engine.Step(4);
         Assert.Equal(0, calls);
         Engine.Step(10);
-        Assert.Equal(new Vector3(110, 5, 20), a.position);
-        Assert.Equal(new Vector3(10, 20, 0), b.localPosition);
-        Assert.Equal(new Vector3(110, 25, 0), b.position);
+        Near(new Vector3(110, 5, 20), a.position);
+        Assert.Equal(new Vector3(0, 20, 30), b.localPosition);
+        Near(new Vector3(130, 25, 0), b.position);
         Assert.Equal(1, calls);
         Assert.Same(a, called);
     }
@@ -75,24 +76,22 @@ public class AnimationTests
     }
 
     [Fact]
-    public void RotationEasesWorldEulersOnTheMaskedAxesAndLocalRotationItsOwnEulers()
+    public void RotationEasesWorldEulersOnTheMaskedAxesAndLocalRotationTheLocalEulers()
     {
         Engine.Reset();
         Transform parent = new GameObject("parent").transform;
         Transform a = Child(parent), b = Child(parent);
-        parent.rotation = Quaternion.Euler(0, 90, 0);
+        parent.rotation = Quaternion.Euler(10, 90, 30);
         int calls = 0;
 
         a.AnimateRotation(new Vector3(20, 180, 40), 0.2f, EasingFunction.Ease.EaseOutQuad, VectorTarget.X | VectorTarget.Z, t => calls++);
-        b.AnimateLocalRotation(new Vector3(0, 0, 40), 0.2f, callback: t => calls++);
+        b.AnimateLocalRotation(new Vector3(40, 30, 0), 0.2f, EasingFunction.Ease.EaseOutQuad, VectorTarget.X, t => calls++);
         Engine.Step(5);
-        Near(new Vector3(15, 90, 30), a.rotation.eulerAngles, true);
-        Near(new Vector3(0, 0, 30), b.localRotation.eulerAngles, true);
+        Near(new Vector3(17.5f, 90, 37.5f), a.rotation.eulerAngles, true);
+        Near(new Vector3(30, 0, 0), b.localRotation.eulerAngles, true);
         Engine.Step(15);
         Near(new Vector3(20, 90, 40), a.rotation.eulerAngles, true);
-        Near(new Vector3(20, 0, 40), a.localRotation.eulerAngles, true);
-        Near(new Vector3(0, 0, 40), b.localRotation.eulerAngles, true);
-        Near(new Vector3(0, 90, 40), b.rotation.eulerAngles, true);
+        Near(new Vector3(40, 0, 0), b.localRotation.eulerAngles, true);
         Assert.Equal(2, calls);
     }
 

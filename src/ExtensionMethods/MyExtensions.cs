@@ -245,9 +245,8 @@ namespace ExtensionMethods
                         t.transform.rotation = Quaternion.Euler(t.transform.rotation.eulerAngles + tempDelta);
                         break;
                     case AnimationTargetType.LocalRotation:
-                        // Rotate applies the delta as a relative rotation in local space and
-                        // receives the unmasked delta.
-                        t.transform.Rotate(delta);
+                        // Rotate applies the masked delta as a relative rotation in local space.
+                        t.transform.Rotate(tempDelta);
                         break;
                 }
                 // The unmasked delta is accumulated so that the next frame's delta is measured
