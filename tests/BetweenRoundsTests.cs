@@ -259,7 +259,7 @@ public class BetweenRoundsTests
     [Fact]
     public void PrizeMachineTakesAHundredAndPutsANewlyUnlockedSkinOnTheCar()
     {
-        Scene scene = Dead(s => s.gm.player.SetGoldAmount(150));
+        Scene scene = Dead(s => s.gm.player.SetGoldAmount(250));
         GameManager gm = scene.gm;
         PrizeMachine machine = gm.machine;
         Assert.Equal("earn gift prize", Offers(gm.notice));
@@ -268,11 +268,11 @@ public class BetweenRoundsTests
         Engine.Step(20);
         Assert.True(machine.imgPlayMachine.activeSelf);
         Assert.False(gm.notice.inner.activeSelf);
-        Assert.Equal(150, gm.player.goldAmount);
+        Assert.Equal(250, gm.player.goldAmount);
 
         machine.BtnPlayMachineClick();
         Engine.Step(1);
-        Assert.Equal(50, gm.player.goldAmount);
+        Assert.Equal(150, gm.player.goldAmount);
         Assert.False(machine.imgPlayMachine.activeSelf);
         Transform prize = machine.transform.Find("PrizeMachineInner/PrizeContainer").GetChild(0);
         Vector3 rest = prize.localPosition;
@@ -293,7 +293,14 @@ public class BetweenRoundsTests
         Assert.False(machine.gameObject.activeSelf);
         Assert.False(machine.txtItemName.activeSelf);
         Assert.True(gm.notice.inner.activeSelf);
-        Assert.Equal("earn gift", Offers(gm.notice));
+        Assert.Equal("earn gift prize", Offers(gm.notice));
+
+        gm.notice.BtnPrizeClick();
+        Engine.Step(20);
+        machine.BtnPlayMachineClick();
+        Engine.Step(451);
+        Assert.NotEqual(won, machine.txtItemName.GetComponent<UnityEngine.UI.Text>().text);
+        Assert.Contains(gm.confettiContainer.GetComponentsInChildren<Transform>(), t => t.gameObject.activeSelf && t.name.StartsWith("confetti"));
     }
 
     [Fact]
