@@ -334,7 +334,7 @@ namespace UnityEngine
                 bool builtIn = t.Assembly == typeof(Engine).Assembly;
                 foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    bool serialized = (field.IsPublic || field.IsDefined(typeof(SerializeField), false)) && !field.IsDefined(typeof(NonSerializedAttribute), false);
+                    bool serialized = field.IsPublic && !field.IsDefined(typeof(NonSerializedAttribute), false);
                     if (field.IsInitOnly || (!builtIn && !(serialized && Serializable(field.FieldType))))
                     {
                         continue;
@@ -371,11 +371,6 @@ namespace UnityEngine
             }
             return value;
         }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class SerializeField : Attribute
-    {
     }
 
     public static class Time

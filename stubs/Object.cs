@@ -182,11 +182,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public void SendMessage(string methodName, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            Engine.Send(new List<GameObject> { this }, methodName, null, options);
-        }
-
         public void BroadcastMessage(string methodName, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
             List<GameObject> targets = new List<GameObject>();
