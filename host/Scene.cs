@@ -128,7 +128,6 @@ public class Scene
     static GameObject Blocker(string name)
     {
         GameObject go = Prefab(name);
-        go.AddComponent<MeshRenderer>();
         Box(go, Vector3.zero, new Vector3(0.8f, 1, 0.8f));
         return go;
     }
@@ -137,7 +136,6 @@ public class Scene
     {
         GameObject go = Prefab(name, "Log");
         GameObject inner = Make("inner", go.transform, new Vector3(0, log ? 0.357f : 0, 0));
-        inner.AddComponent<MeshRenderer>();
         float top = log ? 0 : -0.5f;
         Box(go, new Vector3(0, top - 0.1f, 0), new Vector3(1, 0.2f, length));
         Box(go, new Vector3(0, top + 0.2f, 0), new Vector3(1, 0.6f, length), true);
@@ -271,7 +269,6 @@ public class Scene
         {
             GameObject skin = Make(name, gm.skinAssetsContainer.transform);
             skin.AddComponent<CarSkin>().PrettyName = pretty;
-            skin.AddComponent<MeshRenderer>();
             Box(skin, new Vector3(0, 0.35f, 0), new Vector3(0.6f, 0.7f, 0.6f));
             if (name == "IceCreamTruck")
             {
@@ -347,7 +344,6 @@ public class Scene
         note.inner = Make("inner", gm.notePrefab.transform).AddComponent<SpriteRenderer>();
         gm.carWrapper = Prefab("car wrapper");
         gm.laneSperatorPrefab = Prefab("lane seperator");
-        gm.laneSperatorPrefab.AddComponent<MeshRenderer>();
 
         gm.oneLaneRoadPrefab = Lane("one lane road", "Road", true);
         gm.oneLaneRoadPrefab.AddComponent<MeshRenderer>();
