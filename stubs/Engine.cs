@@ -124,11 +124,19 @@ namespace UnityEngine
         {
             foreach (MonoBehaviour behaviour in behaviours.ToArray())
             {
-                if (!behaviour.started && behaviour.isActiveAndEnabled)
+                if (behaviour.isActiveAndEnabled)
                 {
-                    behaviour.started = true;
-                    Invoke(behaviour, "Start", null);
+                    EnsureStarted(behaviour);
                 }
+            }
+        }
+
+        static void EnsureStarted(MonoBehaviour behaviour)
+        {
+            if (!behaviour.started)
+            {
+                behaviour.started = true;
+                Invoke(behaviour, "Start", null);
             }
         }
 
@@ -138,11 +146,7 @@ namespace UnityEngine
             {
                 if (behaviour.isActiveAndEnabled)
                 {
-                    if (!behaviour.started)
-                    {
-                        behaviour.started = true;
-                        Invoke(behaviour, "Start", null);
-                    }
+                    EnsureStarted(behaviour);
                     Invoke(behaviour, message, null);
                 }
             }

@@ -4,13 +4,6 @@ using Xunit;
 
 public class DeathTests
 {
-    static Scene Running()
-    {
-        Scene scene = Launch.ToHomeScreen();
-        Launch.Drive();
-        return scene;
-    }
-
     static GameObject Place(GameManager gm, string pool, Vector3 position)
     {
         GameObject item = gm.om.GetObjectByTag(pool);
@@ -22,7 +15,7 @@ public class DeathTests
     [Fact]
     public void HittingACarExplodesSavesTheBestScoreAndShowsTheNotice()
     {
-        Scene scene = Running();
+        Scene scene = Launch.Running();
         GameManager gm = scene.gm;
         Vector3 ahead = gm.player.transform.position + new Vector3(0, 0, 1.2f);
         GameObject car = Place(gm, "wagon", ahead);
@@ -46,7 +39,7 @@ public class DeathTests
     [Fact]
     public void DrivingIntoWaterSplashesSinksTheCarAndEndsTheRun()
     {
-        Scene scene = Running();
+        Scene scene = Launch.Running();
         GameManager gm = scene.gm;
         PlayerPrefs.SetInt("best score", 3);
         gm.currentLaneScore = 2;
@@ -72,7 +65,7 @@ public class DeathTests
     [Fact]
     public void OldLanesAreDroppedAndFallingBehindTheOldestExplodes()
     {
-        Scene scene = Running();
+        Scene scene = Launch.Running();
         GameManager gm = scene.gm;
         GameObject spawn = gm.lanes[0];
         gm.player.GetComponent<Rigidbody>().isKinematic = true;
@@ -96,7 +89,7 @@ public class DeathTests
     [Fact]
     public void DrivingThroughACoinCollectsItOnce()
     {
-        Scene scene = Running();
+        Scene scene = Launch.Running();
         GameManager gm = scene.gm;
         GameObject gold = gm.om.GetObjectByTag("gold");
         gold.GetComponent<Gold>().Reset();

@@ -15,18 +15,10 @@ public class EffectsTests
         return gm.GetComponents<AudioSource>().First(source => source.clip.name == clip);
     }
 
-    static Scene Running(string skin = "SmartCar")
-    {
-        Scene scene = Launch.ToHomeScreen();
-        scene.gm.player.SetSkin(skin);
-        Launch.Drive();
-        return scene;
-    }
-
     [Fact]
     public void DrivingLeavesASmokeTrailAndTheIceCreamTruckDropsNotes()
     {
-        Scene scene = Running("IceCreamTruck");
+        Scene scene = Launch.Running("IceCreamTruck");
         Engine.Step(15);
         Assert.Contains(Pool(scene.gm, "smoke"), smoke => smoke.activeSelf);
         GameObject note = Assert.Single(Pool(scene.gm, "note"), n => n.activeSelf);
@@ -34,7 +26,7 @@ public class EffectsTests
         Engine.Step(5);
         Assert.NotEqual(y, note.GetComponent<Note>().inner.transform.localPosition.y);
 
-        scene = Running();
+        scene = Launch.Running();
         Engine.Step(15);
         Assert.DoesNotContain(Pool(scene.gm, "note"), n => n.activeSelf);
     }
@@ -42,7 +34,7 @@ public class EffectsTests
     [Fact]
     public void ACarHitsAConeThatFliesOffWithItsSound()
     {
-        Scene scene = Running();
+        Scene scene = Launch.Running();
         GameManager gm = scene.gm;
         GameObject cone = gm.om.GetObjectByTag("cone");
         cone.GetComponent<Cone>().Reset();
@@ -59,7 +51,7 @@ public class EffectsTests
     {
         foreach (string kind in new[] { "log1", "leaf" })
         {
-            Scene scene = Running();
+            Scene scene = Launch.Running();
             GameManager gm = scene.gm;
             GameObject floating = gm.om.GetObjectByTag(kind);
             floating.transform.position = gm.player.transform.position + new Vector3(-0.4f, kind == "leaf" ? 0.5f : 0, 1f);
@@ -82,7 +74,7 @@ public class EffectsTests
     [Fact]
     public void NearbyRoadsHonkAndEveryCarsPitchFollowsSlowMotion()
     {
-        Scene scene = Running();
+        Scene scene = Launch.Running();
         GameManager gm = scene.gm;
         bool honked = false;
         for (int i = 0; i < 30; i++)

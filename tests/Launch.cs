@@ -59,6 +59,20 @@ public static class Launch
     }
 
     /// <summary>
+    /// Launches to the home screen, puts the named skin on the car when one is given, and drives.
+    /// </summary>
+    public static Scene Running(string skin = null)
+    {
+        Scene scene = ToHomeScreen();
+        if (skin != null)
+        {
+            scene.gm.player.SetSkin(skin);
+        }
+        Drive();
+        return scene;
+    }
+
+    /// <summary>
     /// Presses above the car on the home screen and lets go, launching a run.
     /// </summary>
     public static void Drive(float x = 540, float y = 1300)
