@@ -34,7 +34,7 @@ public class PurchaseManager : MonoBehaviour, IStoreListener {
     public static string BUY_CAR_QUANTUM = "buy_car_quantum";
     public static string BUY_CAR_MOUSE_TRAP_CAR = "buy_car_mouse_trap_car";    
 
-    public Dictionary<string, string> carMap;
+    public static Dictionary<string, string> carMap;
 
     void Start () {
         if (m_StoreController == null) {

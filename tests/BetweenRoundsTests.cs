@@ -377,13 +377,20 @@ public class BetweenRoundsTests
         Assert.Equal("SMART CAR", gm.player.GetSkin().PrettyName);
     }
 
-    // On Android, where the buy button shows on locked skins.
+    // On Android, where the buy button shows on locked skins. A reloaded scene finds the store
+    // that the first one initialized.
     [Theory]
-    [InlineData(false)]
-    [InlineData(true)]
-    public void BuyingALockedSkinFailsUnpaidAndUnlocksItWhenTheStorePays(bool paid)
+    [InlineData(false, false)]
+    [InlineData(true, false)]
+    [InlineData(false, true)]
+    public void BuyingALockedSkinFailsUnpaidAndUnlocksItWhenTheStorePays(bool paid, bool reloaded)
     {
         Scene scene = Launch.ToHomeScreen(RuntimePlatform.Android);
+        if (reloaded)
+        {
+            scene = Scene.Load(RuntimePlatform.Android);
+            Engine.Step(350);
+        }
         GameManager gm = scene.gm;
         CarSelection selection = gm.carSelection;
         gm.BtnSelectCarClick();
