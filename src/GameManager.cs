@@ -236,8 +236,7 @@ public class GameManager : MonoBehaviour {
         om.Create("confetti", confettiPrefab, 30);
         om.Create("car wrapper", carWrapper, 30);
 
-        // Each call advances the pool index, so the loop visits every confetti instance it can
-        // hand out. Because the pool skips its last item, one instance is never reparented.
+        // Each call advances the pool index, so the loop visits every confetti instance.
         for(int i = 0; i < om.GetObjectCount("confetti"); i++)
         {
             om.GetObjectByTag("confetti").transform.parent = confettiContainer.transform;
@@ -965,11 +964,10 @@ public class GameManager : MonoBehaviour {
         public GameObject GetObjectByTag(string tag)
         {
             // Cycles through the pool in creation order, reusing an object without checking
-            // whether it is still active. The modulus is Count - 1, so the last instance created
-            // is never handed out, and a pool of one throws a divide by zero. For example, with 30
-            // instances the returned indices run 0 to 28 and then wrap to 0. The index is an int
-            // that keeps growing and is never reset.
-            return ents[tag][index[tag]++ % (ents[tag].Count - 1)];
+            // whether it is still active. For example, with 30 instances the returned indices run
+            // 0 to 29 and then wrap to 0. The index is an int that keeps growing and is never
+            // reset.
+            return ents[tag][index[tag]++ % ents[tag].Count];
         }
 
 

@@ -7,7 +7,7 @@ public class EffectsTests
 {
     static IEnumerable<GameObject> Pool(GameManager gm, string tag)
     {
-        return Enumerable.Range(0, gm.om.GetObjectCount(tag) - 1).Select(i => gm.om.GetObjectByTag(tag)).ToList();
+        return Enumerable.Range(0, gm.om.GetObjectCount(tag)).Select(i => gm.om.GetObjectByTag(tag)).ToList();
     }
 
     static AudioSource Source(GameManager gm, string clip)
