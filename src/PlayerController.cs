@@ -413,7 +413,9 @@ public class PlayerController : MonoBehaviour {
 		if (collision.collider.gameObject.CompareTag("Cone")) {
 			collision.collider.gameObject.GetComponent<Rigidbody>().AddForce((transform.position - collision.collider.gameObject.transform.position).normalized * 15f, ForceMode.VelocityChange);
 		} else if (collision.collider.gameObject.CompareTag("Car")) {
-			DoDeath(DEATH_TYPE.EXPLOSION);
+			if (mode != PlayerMode.DEAD && mode != PlayerMode.DYING) {
+				DoDeath(DEATH_TYPE.EXPLOSION);
+			}
 		} else if (collision.collider.gameObject.CompareTag("Log")) {
 			if (collision.collider.gameObject.name.IndexOf("Leaf") != -1) {
 				gm.PlaySound("leaf", 0f, 1f);
