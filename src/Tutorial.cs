@@ -53,9 +53,10 @@ public class Tutorial : MonoBehaviour
             }
 
 
+            float progress;
             do
             {
-                float progress = Time.time - startTime;
+                progress = Time.time - startTime;
                 progress /= duration;
                 // Clamped so the last frame lands exactly on the end point even if a frame
                 // overshoots.
@@ -65,7 +66,7 @@ public class Tutorial : MonoBehaviour
 
                 yield return 0;
 
-            } while (Time.time - startTime < duration);
+            } while (progress < 1);
 
             count++;
             if (count > 2)
