@@ -38,6 +38,8 @@ public class Log : MonoBehaviour
     {
         speed = 0;
         direction = 0;
+        // A log deactivated mid-bounce loses its coroutine, so reuse clears the marker.
+        bounceThread = null;
     }
 
     public void FixedUpdate()
