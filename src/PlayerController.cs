@@ -399,7 +399,7 @@ public class PlayerController : MonoBehaviour {
             // Thrust only applies while at least one ground trigger overlaps the car.
             if (touchingFloorCount > 0) {
                 // Degrees to radians; a heading of 0 drives along +Z.
-                Vector3 tempMovement = new Vector3(Mathf.Sin(driftAngle * 0.017453292f), 0f, Mathf.Cos(driftAngle * 0.017453292f));
+                Vector3 tempMovement = new Vector3(Mathf.Sin(driftAngle * Mathf.Deg2Rad), 0f, Mathf.Cos(driftAngle * Mathf.Deg2Rad));
                 GetComponent<Rigidbody>().AddForce(tempMovement.x * driftSpeed, 0f, tempMovement.z * driftSpeed, ForceMode.Impulse);				
             }
             // Speed is capped at maxSpeed (5 after Reset) in every direction, falling included.
@@ -464,7 +464,7 @@ public class PlayerController : MonoBehaviour {
 
 	float AngleBetweenTwoPoints(Vector3 a, Vector3 b) {
 		// Returns the direction from b to a in degrees, in -180 to 180.
-		return Mathf.Atan2(a.y - b.y, a.x - b.x) * 57.29578f;
+		return Mathf.Atan2(a.y - b.y, a.x - b.x) * Mathf.Rad2Deg;
 	}
 
 }
