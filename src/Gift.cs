@@ -108,8 +108,7 @@ public class Gift : MonoBehaviour
             {
                 // Shrinks at 1.2 per second, so 1.1 to 0.8 takes about a quarter of a second.
                 size -= Time.deltaTime * 1.2f;
-                float fScale = size;
-                transform.localScale = new Vector3(fScale, fScale, fScale);
+                transform.localScale = new Vector3(size, size, size);
                 yield return 0;
             }
 
@@ -181,7 +180,6 @@ public class Gift : MonoBehaviour
             golds.Add(ag);
         }
 
-        float speed = 1f;
         duration = 1f;
         startTime = Time.time;
 
@@ -196,7 +194,6 @@ public class Gift : MonoBehaviour
             for (int i = 0; i < golds.Count; i++)
             {
                 AnimGold ag = golds[i];
-                Quaternion q = ag.startRotation;
 
                 float progress = (Time.time - startTime) / duration;
                 progress = Mathf.Min(1.0f, progress);

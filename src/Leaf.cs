@@ -60,7 +60,7 @@ public class Leaf : MonoBehaviour
 
         do
         {
-            float progress = (Time.time - startTime) / (float)duration;
+            float progress = (Time.time - startTime) / duration;
             progress = Mathf.Min(progress, 1.0f);
 
             float val = EasingFunction.EaseOutElastic(fallHeight, 0, progress);

@@ -86,7 +86,7 @@ public class Log : MonoBehaviour
 
         do
         {
-            float progress = (Time.time - startTime) / (float)duration;
+            float progress = (Time.time - startTime) / duration;
             progress = Mathf.Min(progress, 1.0f);
 
             float val = EasingFunction.EaseOutElastic(startHeight + fallHeight, startHeight, progress);

@@ -119,7 +119,6 @@ public class PlayerController : MonoBehaviour {
 				progress = Mathf.Min(progress, 1f);
 				float tempAmount = startAmount + (endAmount - startAmount) * progress;
 				for (int a = 0; a < tempAmount; a++) {
-					float tempSpeed = 10f;
 					Color tempColor = new Color(startColor.r + (endColor.r - startColor.r) * progress, startColor.g + (endColor.g - startColor.g) * progress, startColor.b + (endColor.b - startColor.b) * progress);
 					float tempPositionRange = startPositionOffset + (endPositionOffset - startPositionOffset) * progress;
 					float tempSize = startSize + (endSize - startSize) * progress;
@@ -387,7 +386,6 @@ public class PlayerController : MonoBehaviour {
 		}
 		
 		if (mode != PlayerMode.DEAD) {
-			float originalAngle = transform.rotation.eulerAngles.y;
 			float offsetAngle = Mathf.DeltaAngle(desiredAngle, transform.rotation.eulerAngles.y);
 			// With a 0.02 s step the factor is 1, so the car turns fully to desiredAngle in one
 			// step.

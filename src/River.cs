@@ -85,9 +85,6 @@ public class River : MonoBehaviour {
 		} else {
 			t = GetComponent<TrafficGenerator> ();
 
-			TrafficGenerator.VEHICLES v;
-			v = TrafficGenerator.VEHICLES.LOGS;
-
 			// add spawners
 			t.Init(new List<GameObject> () {
 				lastDirection == 1f ? transform.Find ("spawnLeft1").gameObject : transform.Find ("spawnRight1").gameObject
@@ -96,7 +93,7 @@ public class River : MonoBehaviour {
 			lastDirection *= -1f;
 
 			t.RunLog (
-				v,
+				TrafficGenerator.VEHICLES.LOGS,
 				0f,
 				difficulty * 5f,
 				1f,

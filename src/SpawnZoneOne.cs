@@ -20,10 +20,9 @@ public class SpawnZoneOne : MonoBehaviour
     public void Run()
     {
         // Zeroing first keeps child placeholders at the scene positions they were authored for.
-        transform.position = new Vector3(0, 0, 0);          //always set to zero then move to the position of the spawn so childrenposition match the scene
+        transform.position = new Vector3(0, 0, 0);
         
         List<String> items = new List<String>();
-        Dictionary<String, int> itemsCount = new Dictionary<string, int>();
 
         items.Add("rock");
         items.Add("tree1");
