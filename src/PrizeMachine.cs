@@ -52,14 +52,14 @@ public class PrizeMachine : MonoBehaviour {
         StartCoroutine(Task());
     }
 
-    IEnumerator FadeInOverlay(GameObject a) {
+    IEnumerator FadeInOverlay(GameObject overlay) {
         float duration = 1f;
         float progress = 0f;
         float startTime = Time.time;
         while ((Time.time - startTime) < duration) {
             progress = (Time.time - startTime) / duration;
             float val = EasingFunction.EaseOutExpo(0f, 1f, progress);
-            a.GetComponent<Image>().color = new Color(a.GetComponent<Image>().color.r, a.GetComponent<Image>().color.g, a.GetComponent<Image>().color.b, val);
+            overlay.GetComponent<Image>().color = new Color(overlay.GetComponent<Image>().color.r, overlay.GetComponent<Image>().color.g, overlay.GetComponent<Image>().color.b, val);
             yield return 0;
         }
 
@@ -72,29 +72,29 @@ public class PrizeMachine : MonoBehaviour {
 
     public GameObject GetAvailablePrize() {
 
-        GameObject g = null;
+        GameObject prize = null;
         // get a list of locked prizes
-        List<GameObject> l = new List<GameObject>();
-        List<GameObject> l2 = new List<GameObject>();
+        List<GameObject> locked = new List<GameObject>();
+        List<GameObject> shuffled = new List<GameObject>();
 
         for (int i = 0; i < gm.skins.Count; i++) {
             if (PlayerPrefs.GetInt("CAR_SKIN_" + gm.skins[i].name.Replace("(Clone)", string.Empty) + "_UNLOCKED", 0) == 0) {
-                l.Add(gm.skins[i].gameObject);
+                locked.Add(gm.skins[i].gameObject);
             }
         }
 
         // randomly shuffle it
-        while (l.Count > 0) {
-            int ii = gm.rand.Next(0, l.Count);
-            l2.Add(l[ii]);
-            l.RemoveAt(ii);
+        while (locked.Count > 0) {
+            int index = gm.rand.Next(0, locked.Count);
+            shuffled.Add(locked[index]);
+            locked.RemoveAt(index);
         }
 
-        if (l2.Count > 0) {
-            g = l2[0];
+        if (shuffled.Count > 0) {
+            prize = shuffled[0];
         }
 
-        return g;
+        return prize;
     }
 
     IEnumerator Task() {
@@ -153,16 +153,16 @@ public class PrizeMachine : MonoBehaviour {
                 float amount = (1f - progress);
                 amount *= 0.3f;
 
-                GameObject a = transform.Find("PrizeMachineInner/PrizeContainer").GetChild(i).gameObject;
+                GameObject prize = transform.Find("PrizeMachineInner/PrizeContainer").GetChild(i).gameObject;
                 if (originalPosition.Count < transform.Find("PrizeMachineInner/PrizeContainer").childCount) {
-                    originalPosition.Add(a.transform.localPosition);
+                    originalPosition.Add(prize.transform.localPosition);
                 }
 
                 float randX = gm.GetRandomFloat(-amount, amount);
                 float randY = gm.GetRandomFloat(-amount, amount);
                 float randZ = gm.GetRandomFloat(-amount, amount);
 
-                a.transform.localPosition = new Vector3(originalPosition[i].x + randX, originalPosition[i].y + randY, originalPosition[i].z + randZ);
+                prize.transform.localPosition = new Vector3(originalPosition[i].x + randX, originalPosition[i].y + randY, originalPosition[i].z + randZ);
             }
 
             yield return 0;
@@ -228,9 +228,9 @@ public class PrizeMachine : MonoBehaviour {
         car.SetActive(true);
 
         for (int i = 0; i < gm.skinAssetsContainer.transform.childCount; i++) {
-            GameObject temp = gm.skinAssetsContainer.transform.GetChild(i).gameObject;
-            if (temp.GetComponent<CarSkin>().PrettyName == car.GetComponent<CarSkin>().PrettyName) {
-                gm.player.SetSkin(temp);
+            GameObject skin = gm.skinAssetsContainer.transform.GetChild(i).gameObject;
+            if (skin.GetComponent<CarSkin>().PrettyName == car.GetComponent<CarSkin>().PrettyName) {
+                gm.player.SetSkin(skin);
                 break;
             }
         }

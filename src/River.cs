@@ -56,9 +56,9 @@ public class River : MonoBehaviour {
 
 			// shuffle
 			while (temp.Count > 0) {
-				int rand = gm.rand.Next (0, temp.Count);
-				shuffled.Add (temp [rand]);
-				temp.RemoveAt (rand);
+				int index = gm.rand.Next (0, temp.Count);
+				shuffled.Add (temp [index]);
+				temp.RemoveAt (index);
 			}
 
 			// force the first variation so there is always one open slot
@@ -70,12 +70,12 @@ public class River : MonoBehaviour {
 			int open = Mathf.Max (1, (int)(shuffled.Count * (1f - difficulty)));
 			for (int i = 0; i < shuffled.Count; i++) {
 				if (i < open || shuffled[i].index == forcedOpenIndex) {
-					GameObject g = gm.om.GetObjectByTag ("leaf");
-					g.GetComponent<Leaf> ().Stop ();
-					g.GetComponent<Leaf> ().owner = this;
-					g.transform.position = transform.position + new Vector3 (-24.5f + shuffled [i].index, 0.5f, 0f);
-					g.SetActive (true);
-					GetComponent<ItemManager> ().AddItem (g);
+					GameObject leaf = gm.om.GetObjectByTag ("leaf");
+					leaf.GetComponent<Leaf> ().Stop ();
+					leaf.GetComponent<Leaf> ().owner = this;
+					leaf.transform.position = transform.position + new Vector3 (-24.5f + shuffled [i].index, 0.5f, 0f);
+					leaf.SetActive (true);
+					GetComponent<ItemManager> ().AddItem (leaf);
 
 					goldIndexes.Add (shuffled [i].index);
 				}

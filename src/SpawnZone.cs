@@ -65,15 +65,15 @@ public class SpawnZone : MonoBehaviour
 
                 if (gridPlacement)
                 {
-                    GameObject flower = gm.om.GetObjectByTag(items[gm.rand.Next(0, items.Count)]);
+                    GameObject item = gm.om.GetObjectByTag(items[gm.rand.Next(0, items.Count)]);
                     // -24.5 + x centres the 50 columns on the zone, so x 0 sits at -24.5 and x 49
                     // at 24.5.
-                    flower.transform.position = gameObject.transform.position + new Vector3(-24.5f + x, 0.5f, -z);
+                    item.transform.position = gameObject.transform.position + new Vector3(-24.5f + x, 0.5f, -z);
                     // Quarter turns only, keeping items aligned to the grid; the rotation adds to
                     // whatever a pooled item already had.
-                    flower.transform.Rotate(0.0f, gm.rand.Next(0, 4) * 90.0f, 0.0f);
-                    flower.SetActive(true);
-                    GetComponent<ItemManager>().AddItem(flower);
+                    item.transform.Rotate(0.0f, gm.rand.Next(0, 4) * 90.0f, 0.0f);
+                    item.SetActive(true);
+                    GetComponent<ItemManager>().AddItem(item);
                 }
             }
         }

@@ -33,52 +33,52 @@ public class SpawnZoneOne : MonoBehaviour
         //first max out the grid
         for (int i = 0; i < transform.childCount; i++)
         {
-            GameObject oj = transform.GetChild(i).gameObject;
-            if (!oj.GetComponent<MeshRenderer>().enabled)
+            GameObject child = transform.GetChild(i).gameObject;
+            if (!child.GetComponent<MeshRenderer>().enabled)
             {
-                if(oj.CompareTag("TreePlaceholder"))
+                if(child.CompareTag("TreePlaceholder"))
                 {
-                    oj.GetComponent<MeshRenderer>().enabled = true;
+                    child.GetComponent<MeshRenderer>().enabled = true;
                 }
-                else if (oj.name == "PlayerSpawn")
+                else if (child.name == "PlayerSpawn")
                 {
-                    oj.GetComponent<MeshRenderer>().enabled = true;
+                    child.GetComponent<MeshRenderer>().enabled = true;
                 }
             }
         }
 
         for (int i = 0; i < transform.childCount; i++)
         {
-            GameObject oj = transform.GetChild(i).gameObject;
+            GameObject child = transform.GetChild(i).gameObject;
             
-            if (oj.GetComponent<MeshRenderer>().enabled)
+            if (child.GetComponent<MeshRenderer>().enabled)
             {
-                if(oj.CompareTag("TreePlaceholder"))
+                if(child.CompareTag("TreePlaceholder"))
                 {
-                    GameObject flower;
+                    GameObject item;
 
                     /* place down a regular item */
                     do
                     {
-                        flower = gm.om.GetObjectByTag(items[gm.rand.Next(0, items.Count)]);
-                    } while (flower.activeSelf);
+                        item = gm.om.GetObjectByTag(items[gm.rand.Next(0, items.Count)]);
+                    } while (item.activeSelf);
 
-                    flower.transform.position = oj.transform.position;
-                    flower.transform.Rotate(0.0f, gm.rand.Next(0, 4) * 90.0f, 0.0f);
-                    flower.SetActive(true);
+                    item.transform.position = child.transform.position;
+                    item.transform.Rotate(0.0f, gm.rand.Next(0, 4) * 90.0f, 0.0f);
+                    item.SetActive(true);
 
-                    gameObject.GetComponent<ItemManager>().AddItem(flower);
+                    gameObject.GetComponent<ItemManager>().AddItem(item);
                     // Hiding the placeholder marks it done; resetting i to -1 rescans from the
                     // first child, so the loop ends only when no enabled placeholder or spawn is
                     // left.
-                    oj.GetComponent<MeshRenderer>().enabled = false;
+                    child.GetComponent<MeshRenderer>().enabled = false;
                     i = -1;
                 }
-                else if (oj.name == "PlayerSpawn")
+                else if (child.name == "PlayerSpawn")
                 {
                     // Lifts the player 0.1 above the spawn marker.
-                    gm.player.transform.position = oj.transform.position + new Vector3(0, 0.1f, 0);
-                    oj.GetComponent<MeshRenderer>().enabled = false;
+                    gm.player.transform.position = child.transform.position + new Vector3(0, 0.1f, 0);
+                    child.GetComponent<MeshRenderer>().enabled = false;
                     i = -1;
                 }
             }
