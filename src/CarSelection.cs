@@ -276,11 +276,11 @@ public class CarSelection : MonoBehaviour {
 				car.transform.localPosition = new Vector3(i*carSpacing,0,0);
 				car.transform.Rotate(0,60.0f*Time.deltaTime,0);
 				
-				GameObject cark = car.transform.GetChild(0).gameObject;
+				GameObject skin = car.transform.GetChild(0).gameObject;
 				
 				// Shifts each wrapper so its spinning car's collider centre stays on the slot,
 				// plus the same 0.5 offset that is applied to the carousel.
-				car.transform.position -= (cark.GetComponent<BoxCollider>().bounds.center - car.transform.position) + new Vector3(0.5f,0,0);
+				car.transform.position -= (skin.GetComponent<BoxCollider>().bounds.center - car.transform.position) + new Vector3(0.5f,0,0);
 			}
 		}
 	}

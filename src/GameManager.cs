@@ -752,8 +752,8 @@ public class GameManager : MonoBehaviour {
         {
             // Swaps the sprite every 0.2 s, five steps per second, while a flashing continue
             // prompt is visible.
-            var delta = Mathf.FloorToInt(Time.time * 5);
-            if (delta % 2 == 0)
+            var tick = Mathf.FloorToInt(Time.time * 5);
+            if (tick % 2 == 0)
             {
                 imgContinue.GetComponent<Image>().sprite = continueFlashingSprite;
             }

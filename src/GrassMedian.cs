@@ -102,7 +102,7 @@ public class GrassMedian : MonoBehaviour
         }
 
         //make some trees, rocks and traffic cones
-        List<int> inboundTrainIndexes = new List<int>();
+        List<int> goldIndexes = new List<int>();
         for (int i = 0; i < 50; i++)
         {
             GameObject go = null;
@@ -155,7 +155,7 @@ public class GrassMedian : MonoBehaviour
                             else
                             {
                                 // Open slots without cones are passed to GenerateGold.
-                                inboundTrainIndexes.Add(shuffledSlots[j].index);
+                                goldIndexes.Add(shuffledSlots[j].index);
                             }
                         }
                         else
@@ -194,7 +194,7 @@ public class GrassMedian : MonoBehaviour
             }
         }
 
-        gm.GenerateGold(this.gameObject, inboundTrainIndexes);
+        gm.GenerateGold(this.gameObject, goldIndexes);
     }
 
 }

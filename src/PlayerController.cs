@@ -359,8 +359,8 @@ public class PlayerController : MonoBehaviour {
 				Vector2 mouseFinish = Camera.main.ScreenToViewportPoint(Input.mousePosition);
 				float angle = AngleBetweenTwoPoints(mouseStart, mouseFinish);
 
-				Vector2 infinity = new Vector2(mouseFinish.x - mouseStart.x, mouseFinish.y - mouseStart.y);
-				float magnitude = Mathf.Sqrt((infinity.x * infinity.x) + (infinity.y * infinity.y));
+				Vector2 drag = new Vector2(mouseFinish.x - mouseStart.x, mouseFinish.y - mouseStart.y);
+				float magnitude = Mathf.Sqrt((drag.x * drag.x) + (drag.y * drag.y));
 
 				// On Android the heading comes from the drag relative to the touch start, with a
 				// 0.025 viewport dead zone; elsewhere it points from the car on screen to the

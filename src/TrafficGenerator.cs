@@ -154,26 +154,26 @@ public class TrafficGenerator : MonoBehaviour
     {
         // Rebuilt every tick from the flags; an empty list would make Next(0) return 0 and the
         // index fail.
-        List<String> vehicles = new List<String>();
+        List<String> vehicleTags = new List<String>();
         if ((this.vehicles & VEHICLES.CARS) == VEHICLES.CARS)
         {
-            vehicles.Add("wagon");
-            vehicles.Add("compact");
+            vehicleTags.Add("wagon");
+            vehicleTags.Add("compact");
         }
 
         if ((this.vehicles & VEHICLES.MEDIUM_TRUCKS) == VEHICLES.MEDIUM_TRUCKS)
         {
-            vehicles.Add("moving truck");
+            vehicleTags.Add("moving truck");
         }
 
         if ((this.vehicles & VEHICLES.TRUCKS) == VEHICLES.TRUCKS)
         {
-            vehicles.Add("semi truck");
+            vehicleTags.Add("semi truck");
         }
 
         if ((this.vehicles & VEHICLES.TRAINS) == VEHICLES.TRAINS)
         {
-            vehicles.Add("train");
+            vehicleTags.Add("train");
         }
 
         if ((this.vehicles & VEHICLES.LOGS) == VEHICLES.LOGS)
@@ -181,7 +181,7 @@ public class TrafficGenerator : MonoBehaviour
             
             for(int i = 1; i < maxLogSize+1; i++)
             {
-                vehicles.Add("log"+i);
+                vehicleTags.Add("log"+i);
             }
         }
 
@@ -198,7 +198,7 @@ public class TrafficGenerator : MonoBehaviour
                 {
                     Vector3 dir;
 
-                    GameObject vehicle = gm.om.GetObjectByTag(vehicles[gm.rand.Next(vehicles.Count)]);
+                    GameObject vehicle = gm.om.GetObjectByTag(vehicleTags[gm.rand.Next(vehicleTags.Count)]);
                     float vehicleLength;
                     /* SPAWN THE CURRENT VEHICLE */
 

@@ -151,12 +151,12 @@ public class TrainTrack : MonoBehaviour
 
 
         vehicles |= TrafficGenerator.VEHICLES.TRAINS;
-        const float minMin = 5;
+        const float minGap = 5;
         // Gap ceiling shrinks with difficulty: 0 gives 30 seconds, 0.5 gives 15, and from about
         // 0.83 up it holds at 5.
-        float maxMin = Mathf.Max(minMin, (1 - difficulty) * 30);
+        float maxGap = Mathf.Max(minGap, (1 - difficulty) * 30);
 
         // Trains always run at speed 40.
-        t.Run(vehicles, minMin, maxMin, 40, 40);
+        t.Run(vehicles, minGap, maxGap, 40, 40);
     }
 }
